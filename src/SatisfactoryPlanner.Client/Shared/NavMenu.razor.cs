@@ -43,7 +43,7 @@ public partial class NavMenu : ComponentBase
         // This waits until the dialog closes, and cancelling leaves the current page as it is.
         var response = await dialog.Result;
 
-        if (!response.Cancelled)
+        if (!response.Canceled)
         {
             // The dialog's result data is used as the new plan's id in the route.
             _navigationManager.NavigateTo($"/plan/{response.Data}/", false, false);
@@ -58,7 +58,7 @@ public partial class NavMenu : ComponentBase
         
         var response = await dialog.Result;
         
-        if (!response.Cancelled)
+        if (!response.Canceled)
         {
             // The result data is the new group's id, nested under its plan.
             _navigationManager.NavigateTo($"/plan/{plan.Id}/group/{response.Data}/", false, false);
@@ -73,7 +73,7 @@ public partial class NavMenu : ComponentBase
         
         var response = await dialog.Result;
         
-        if (!response.Cancelled)
+        if (!response.Canceled)
         {
             // The route nests the new factory id under both the plan id and the group id.
             _navigationManager.NavigateTo($"/plan/{plan.Id}/group/{group.Id}/factory/{response.Data}/", false, false);

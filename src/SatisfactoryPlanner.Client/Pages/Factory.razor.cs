@@ -28,6 +28,8 @@ public class Factory : ComponentBase
 
     [Parameter] public string FactoryId { get; set; }
 
+    private Plan _plan;
+
     private FactoryGroup _group;
 
     private Domain.Factory _factory;
@@ -72,6 +74,12 @@ public class Factory : ComponentBase
         builder.AddAttribute(3, "MaxWidth", MaxWidth.Large);
         builder.AddAttribute(4, "ChildContent", (RenderFragment)(container =>
         {
+            container.OpenComponent<Breadcrumbs>(187);
+            container.AddAttribute(188, "Plan", _plan);
+            container.AddAttribute(189, "FactoryGroup", _group);
+            container.AddAttribute(190, "Factory", _factory);
+            container.CloseComponent();
+
             container.OpenComponent<MudGrid>(5);
             container.AddAttribute(6, "Spacing", 2);
             container.AddAttribute(7, "ChildContent", (RenderFragment)BuildGrid);
@@ -203,7 +211,7 @@ public class Factory : ComponentBase
 
             toolbar.OpenComponent<MudFab>(20);
             toolbar.AddAttribute(21, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Delete));
-            toolbar.AddAttribute(22, "Icon", Icons.Material.Filled.Delete);
+            toolbar.AddAttribute(22, "StartIcon", Icons.Material.Filled.Delete);
             toolbar.AddAttribute(23, "Color", Color.Error);
             toolbar.AddAttribute(24, "Size", Size.Small);
             toolbar.CloseComponent();
@@ -365,6 +373,7 @@ public class Factory : ComponentBase
         await _planManager.Load();
 
         _planManager.Plans.TryGetValue(PlanId, out var plan);
+        _plan = plan;
         _group = plan?.FactoryGroups.FirstOrDefault(x => x.Id == GroupId);
         _factory = _group?.Factories.FirstOrDefault(x => x.Id == FactoryId);
         _loading = false;
@@ -384,7 +393,7 @@ public class Factory : ComponentBase
 
         var result = await dialog.Result;
 
-        if (!result.Cancelled)
+        if (!result.Canceled)
         {
             await _planManager.Save();
 
@@ -408,7 +417,7 @@ public class Factory : ComponentBase
         var dialog = _dialogService.Show<ConfirmationModal>("Delete Factory", parameters, options);
         var result = await dialog.Result;
 
-        if (!result.Cancelled)
+        if (!result.Canceled)
         {
             // The factory is removed from its group before saving so the stored plan no longer
             // contains it; navigation then goes back to the group page.
@@ -440,7 +449,7 @@ public class Factory : ComponentBase
 
         var result = await dialog.Result;
 
-        if (!result.Cancelled)
+        if (!result.Canceled)
         {
             var data = result.Data as Domain.Section;
 

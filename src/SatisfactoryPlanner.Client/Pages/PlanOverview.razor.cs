@@ -102,7 +102,7 @@ public partial class PlanOverview
         
         var result = await _dialogService.Show<ConfirmationModal>("Delete Plan", parameters, options).Result;
 
-        if (!result.Cancelled)
+        if (!result.Canceled)
         {
             // Removes by the route id, which is the key the plan was loaded under.
             _planManager.Plans.Remove(PlanId);

@@ -63,7 +63,7 @@ public partial class Factories
 
         var dialog = await _dialogService!.Show<ConfirmationModal>("Delete Factory Group", dialogParameters, options).Result;
 
-        if (!dialog.Cancelled)
+        if (!dialog.Canceled)
         {
             // Removed from the in-memory plan before saving, so the saved plan no longer holds the
             // group.

@@ -10,7 +10,7 @@ public partial class NewSectionModal
     private MudDialogInstance MudDialog { get; set; }
 
     [Parameter]
-    public Factory Factory { get; set; }
+    public Domain.Factory Factory { get; set; }
 
     public Section Section { get; set; } = new()
     {

@@ -71,7 +71,7 @@ public partial class PlanBreakdown
 
         DialogResult dialogResult = await dialog.Result;
 
-        if (!dialogResult.Cancelled)
+        if (!dialogResult.Canceled)
         {
             // The plan is removed only when the user confirms; a cancelled dialog leaves it
             // untouched.
