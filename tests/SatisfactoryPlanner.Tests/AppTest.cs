@@ -1,6 +1,7 @@
 using System.Net;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using AngleSharp.Dom;
 using BlazorApplicationInsights;
 using Blazored.LocalStorage;
@@ -80,9 +81,11 @@ public abstract class AppTest : BunitContext, IAsyncLifetime
 
     protected void Until(Action assertion) => App.WaitForAssertion(assertion, TimeSpan.FromSeconds(5));
 
-    protected string Main => App.Find(".mud-main-content").TextContent;
+    protected string Main => Text(App.Find(".mud-main-content"));
 
-    protected string Menu => App.Find(".mud-drawer").TextContent;
+    protected string Menu => Text(App.Find(".mud-drawer"));
+
+    protected static string Text(IElement element) => Regex.Replace(element.TextContent, @"\s+", " ").Trim();
 
     protected static Plan SamplePlan(string recipeId = "reinforced-iron-plate") => new()
     {

@@ -34,4 +34,81 @@ public class PlanTests : AppTest
         Assert.Equal(("Copper", $"/plan/{saved.Id}/"), (saved.Name, Path));
         Until(() => Assert.Contains("Copper", Menu));
     }
+
+    [Fact]
+    public void PlanOverviewSavesOnBlurAndCopiesThePlan()
+    {
+        var plan = SamplePlan();
+        Start($"/plan/{plan.Id}", plan);
+
+        var name = App.WaitForElement(".mud-main-content input");
+        name.Change("Iron Works II");
+        name.Blur();
+        Assert.Equal("Iron Works II", Stored[plan.Id].Name);
+
+        App.FindAll(".mud-toolbar .mud-fab")[0].Click();
+
+        var copy = Assert.Single(Stored.Values, x => x.Id != plan.Id);
+        Assert.Equal(("Iron Works II Copy", $"/plan/{copy.Id}"), (copy.Name, Path));
+        Assert.Equal("Rip Line", copy.FactoryGroups[0].Factories[0].Name);
+    }
+
+    [Fact]
+    public void DeletingAPlanAsksFirstAndACancelChangesNothing()
+    {
+        var plan = SamplePlan();
+        Start($"/plan/{plan.Id}", plan);
+
+        App.WaitForElements(".mud-toolbar .mud-fab")[1].Click();
+        Click("Cancel", ".mud-dialog");
+        Until(() => Assert.Empty(App.FindAll(".mud-dialog")));
+        Assert.Empty(JSInterop.Invocations["localStorage.setItem"]);
+        Assert.Equal($"/plan/{plan.Id}", Path);
+
+        App.FindAll(".mud-toolbar .mud-fab")[1].Click();
+        Click("Yeet It!", ".mud-dialog");
+        Until(() => Assert.Equal("/", Path));
+        Assert.Empty(Stored);
+    }
+
+    [Fact]
+    public void PlanGroupBreakdownShowsEachGroupAndCopiesAndDeletes()
+    {
+        var plan = SamplePlan();
+        Start($"/plan/{plan.Id}/groups", plan);
+
+        Until(() => Assert.Contains("Required Inputs", Main));
+        Assert.Equal($"/plan/{plan.Id}/group/{plan.FactoryGroups[0].Id}", App.Find(".mud-main-content a.mud-button").GetAttribute("href"));
+
+        App.FindAll(".mud-toolbar .mud-fab")[0].Click();
+        var copy = Assert.Single(Stored.Values, x => x.Id != plan.Id);
+        Assert.Equal(("Iron Works Copy", $"/plan/{copy.Id}"), (copy.Name, Path));
+
+        Go($"/plan/{plan.Id}/groups");
+        App.WaitForElements(".mud-toolbar .mud-fab")[1].Click();
+        Click("Yeet It!", ".mud-dialog");
+        Until(() => Assert.Equal("/", Path));
+        Assert.Equal([copy.Id], Stored.Keys);
+    }
+
+    [Theory]
+    [InlineData("/plan/unknown", "Plan Not Found")]
+    [InlineData("/plan/unknown/groups", "Plan Not Found")]
+    [InlineData("/plan/unknown/group/unknown/", "Group Not Found")]
+    [InlineData("/plan/unknown/group/unknown/factory/unknown/", "Factory Not Found")]
+    public void UnknownIdsShowNotFound(string path, string message)
+    {
+        Start(path, SamplePlan());
+
+        Until(() => Assert.Equal(message, Main.Trim()));
+    }
+
+    [Fact]
+    public void ItemsPageListsEveryItem()
+    {
+        Start("/items");
+
+        Until(() => Assert.Equal(Domain.Items.All.Select(x => x.Name), App.FindAll(".mud-main-content tbody tr").Select(x => x.TextContent.Trim())));
+        Assert.EndsWith("iron-ore_64.png", App.Find(".mud-main-content tbody img").GetAttribute("src"));
+    }
 }
