@@ -45,6 +45,7 @@ public class PlanTests : AppTest
         name.Change("Iron Works II");
         name.Blur();
         Assert.Equal("Iron Works II", Stored[plan.Id].Name);
+        Assert.Equal($"/plan/{plan.Id}/group/{plan.FactoryGroups[0].Id}", App.Find(".mud-main-content a.mud-button").GetAttribute("href"));
 
         App.FindAll(".mud-toolbar .mud-fab")[0].Click();
 
