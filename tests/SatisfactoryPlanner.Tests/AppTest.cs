@@ -48,8 +48,7 @@ public abstract class AppTest : BunitContext, IAsyncLifetime
     /// <summary>
     /// The plans as the app last wrote them to local storage, read back through the V1 shape.
     /// </summary>
-    protected Dictionary<string, V1.Plan> Stored =>
-        JsonSerializer.Deserialize<Dictionary<string, V1.Plan>>((string)JSInterop.Invocations["localStorage.setItem"].Last().Arguments[1]!)!;
+    protected Dictionary<string, V1.Plan> Stored => JsonSerializer.Deserialize<Dictionary<string, V1.Plan>>(StoredJson)!;
 
     protected string StoredJson => (string)JSInterop.Invocations["localStorage.setItem"].Last().Arguments[1]!;
 
@@ -87,7 +86,7 @@ public abstract class AppTest : BunitContext, IAsyncLifetime
 
     protected static string Text(IElement element) => Regex.Replace(element.TextContent, @"\s+", " ").Trim();
 
-    protected static Plan SamplePlan(string recipeId = "reinforced-iron-plate") => new()
+    protected static Plan SamplePlan() => new()
     {
         Name = "Iron Works",
         FactoryGroups =
@@ -95,7 +94,7 @@ public abstract class AppTest : BunitContext, IAsyncLifetime
             new FactoryGroup
             {
                 Name = "Plates",
-                Factories = [new Factory { Name = "Rip Line", Sections = [new Section { RecipeId = recipeId, Quantity = 1, Power = 100 }] }],
+                Factories = [new Factory { Name = "Rip Line", Sections = [new Section { RecipeId = "reinforced-iron-plate", Quantity = 1, Power = 100 }] }],
             },
         ],
     };

@@ -49,10 +49,13 @@ public class FactoryTests : AppTest
     private void RowButton(int row, int button) =>
         App.FindAll(".mud-main-content .mud-table")[0].QuerySelectorAll("tbody tr")[row].QuerySelectorAll("button")[button].Click();
 
-    private void QuickAdd(string item, string recipe)
-    {
+    private void PressQuickAdd(string item) =>
         App.FindAll(".mud-main-content .mud-grid-item").Last(x => x.TextContent.StartsWith("Single Setup"))
             .QuerySelectorAll("tr").First(x => x.TextContent.Contains(item)).QuerySelector("button")!.Click();
+
+    private void QuickAdd(string item, string recipe)
+    {
+        PressQuickAdd(item);
         Click(recipe, ".mud-dialog");
         Until(() => Assert.Empty(App.FindAll(".mud-dialog")));
     }
@@ -130,8 +133,7 @@ public class FactoryTests : AppTest
         Assert.Equal("Reinforced Iron Plate Assembler 5/min 1 100 | Screw Constructor 60/min 1.5 100", Rows);
         Assert.DoesNotContain("Screw", Panel("Single Setup"));
 
-        App.FindAll(".mud-main-content .mud-grid-item").Last(x => x.TextContent.StartsWith("Single Setup"))
-            .QuerySelectorAll("tr").First(x => x.TextContent.Contains("Reinforced Iron Plate")).QuerySelector("button")!.Click();
+        PressQuickAdd("Reinforced Iron Plate");
         Assert.Equal(["Modular Frame", "Smart Plating"], App.WaitForElements(".mud-dialog-content button").Select(Text));
         Click("Modular Frame", ".mud-dialog");
         Until(() => Assert.EndsWith("Modular Frame Assembler 3.3333/min 1.6667 100", Rows));
