@@ -1,4 +1,6 @@
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
 
 namespace SatisfactoryPlanner.Tests;
 
@@ -52,6 +54,21 @@ public class PlanTests : AppTest
         var copy = Assert.Single(Stored.Values, x => x.Id != plan.Id);
         Assert.Equal(("Iron Works II Copy", $"/plan/{copy.Id}"), (copy.Name, Path));
         Assert.Equal("Rip Line", copy.FactoryGroups[0].Factories[0].Name);
+    }
+
+    [Fact]
+    public void EditsOnThePageFirstOpenedAreSavedWhenStorageAnswersLate()
+    {
+        var storage = new LateStorage(JSInterop.JSRuntime);
+        Services.AddSingleton<IJSRuntime>(storage);
+        var plan = SamplePlan();
+        Start($"/plan/{plan.Id}", plan);
+        Task.Run(storage.Answer).Wait();
+
+        var name = App.WaitForElement(".mud-main-content input");
+        name.Change("Iron Works II");
+        name.Blur();
+        Until(() => Assert.Equal("Iron Works II", Stored[plan.Id].Name));
     }
 
     [Fact]
@@ -111,5 +128,29 @@ public class PlanTests : AppTest
 
         Until(() => Assert.Equal(Domain.Items.All.Select(x => x.Name), App.FindAll(".mud-main-content tbody tr").Select(x => x.TextContent.Trim())));
         Assert.EndsWith("iron-ore_64.png", App.Find(".mud-main-content tbody img").GetAttribute("src"));
+    }
+
+    /// <summary>
+    /// Holds every read of local storage until Answer is called. Answered from a thread with no
+    /// synchronization context, the held reads finish one at a time, as in the browser, rather than
+    /// all at once on the thread pool.
+    /// </summary>
+    private class LateStorage(IJSRuntime js) : IJSRuntime
+    {
+        private readonly TaskCompletionSource _answered = new();
+
+        public void Answer() => _answered.SetResult();
+
+        public ValueTask<T> InvokeAsync<T>(string identifier, object?[]? args) => InvokeAsync<T>(identifier, CancellationToken.None, args);
+
+        public async ValueTask<T> InvokeAsync<T>(string identifier, CancellationToken token, object?[]? args)
+        {
+            if (identifier == "localStorage.getItem")
+            {
+                await _answered.Task.ConfigureAwait(false);
+            }
+
+            return await js.InvokeAsync<T>(identifier, token, args);
+        }
     }
 }

@@ -37,6 +37,10 @@ namespace SatisfactoryPlanner.Client.Services.Saving
         var local = scope.ServiceProvider.GetService<ILocalStorageService>();
         // A missing "plans" key yields an empty dictionary, so first use starts with no plans.
         var localStorage = await local.GetItemAsync<Dictionary<string, Services.Saving.V1.Plan>>("plans") ?? new Dictionary<string, V1.Plan>();
+        // Calls can overlap while the read is awaited; one that finds the plans loaded by another
+        // keeps them.
+        if (_loaded)
+          return;
         // Every stored plan is mapped back to the domain model; a failure anywhere leaves Plans
         // unchanged.
         Plans = localStorage.ToDictionary(x => x.Key, x => x.Value.ToDomain());
