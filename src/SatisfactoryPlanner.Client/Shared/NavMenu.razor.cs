@@ -6,7 +6,7 @@ using SatisfactoryPlanner.Domain;
 
 namespace SatisfactoryPlanner.Client.Shared;
 
-public partial class NavMenu : ComponentBase
+public partial class NavMenu : ComponentBase, IDisposable
 {
     [Inject] private NavigationManager _navigationManager { get; set; } = default!;
     [Inject] private IDialogService _dialogService { get; set; } = default!;
@@ -25,8 +25,11 @@ public partial class NavMenu : ComponentBase
         await _planManager.Load();
         // The plans are copied to an array so rendering loops over a fixed list.
         _plans = _planManager.Plans.Values.ToArray();
+        _planManager.PlansChanged -= OnPlansChanged;
         _planManager.PlansChanged += OnPlansChanged;
     }
+
+    public void Dispose() => _planManager.PlansChanged -= OnPlansChanged;
 
     private void OnPlansChanged(object? sender, EventArgs e)
     {
