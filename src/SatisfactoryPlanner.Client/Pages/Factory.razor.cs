@@ -111,7 +111,7 @@ public class Factory : ComponentBase
             item.AddAttribute(32, "OnBlur", EventCallback.Factory.Create<FocusEventArgs>(this, Save));
             item.AddAttribute(33, "Value", _factory.Name);
             item.AddAttribute(34, "ValueChanged",
-                EventCallback.Factory.Create<string>(this, (Action<string>)(value => _factory.Name = value)));
+                EventCallback.Factory.Create<string>(this, value => _factory.Name = value));
             item.CloseComponent();
         }));
         grid.CloseComponent();
@@ -130,7 +130,7 @@ public class Factory : ComponentBase
             item.AddAttribute(44, "Max", 25000);
             item.AddAttribute(45, "Value", _factory.DuplicateMultiplier);
             item.AddAttribute(46, "ValueChanged",
-                EventCallback.Factory.Create<int>(this, (Action<int>)(value => _factory.DuplicateMultiplier = value)));
+                EventCallback.Factory.Create<int>(this, value => _factory.DuplicateMultiplier = value));
             item.CloseComponent();
         }));
         grid.CloseComponent();
@@ -157,7 +157,7 @@ public class Factory : ComponentBase
             item.CloseComponent();
 
             item.OpenComponent<InputOutputs>(166);
-            item.AddAttribute(167, "Item", (IInputOutputs)SingleSetup);
+            item.AddAttribute(167, "Item", SingleSetup);
             // Only the single-setup panel offers quick-add buttons; the multiplied panel shows
             // totals alone.
             item.AddAttribute(168, "OutputButtonPressed",
@@ -190,7 +190,7 @@ public class Factory : ComponentBase
             item.CloseComponent();
 
             item.OpenComponent<InputOutputs>(185);
-            item.AddAttribute(186, "Item", (IInputOutputs)_factory);
+            item.AddAttribute(186, "Item", _factory);
             item.CloseComponent();
         }));
         grid.CloseComponent();
@@ -230,7 +230,7 @@ public class Factory : ComponentBase
         item.AddAttribute(55, "Striped", true);
         item.AddAttribute(56, "SelectedItem", _selectedSection);
         item.AddAttribute(57, "SelectedItemChanged",
-            EventCallback.Factory.Create<Domain.Section>(this, (Action<Domain.Section>)(value => _selectedSection = value)));
+            EventCallback.Factory.Create<Domain.Section>(this, value => _selectedSection = value));
         item.AddAttribute(58, "ToolBarContent", (RenderFragment)(toolbar =>
         {
             toolbar.OpenComponent<MudText>(59);
